@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Runtime.InteropServices;
 using System.Security.Policy;
 using System.Xml;
-using System.Json_by_XML_v3;
 using System.Web;
 
 namespace IfaceControlLib
