@@ -51,6 +51,8 @@ namespace IfaceControlLib
             this.ImeMode = System.Windows.Forms.ImeMode.NoControl;
             this.Name = "IfaceControl";
             this.Size = new System.Drawing.Size(800, 600);
+            this.MouseDown += new System.Windows.Forms.MouseEventHandler(this.IfaceControl_MouseDown);
+            this.MouseUp += new System.Windows.Forms.MouseEventHandler(this.IfaceControl_MouseUp);
             this.ResumeLayout(false);
 
             OperatorsXPathReaders.OnLoadOperatorXML += new XmlXPathReaderDictionary.loadOperatorXML(OperatorsXPathReaders_OnLoadOperatorXML);

@@ -94,6 +94,7 @@ namespace IfaceControlLib
 
         private void LogMessageToFile(string msg)
         {
+            System.IO.File.AppendAllText(System.IO.Path.Combine(Environment.CurrentDirectory, "IfaceControl.log"), msg + Environment.NewLine);
         }
 
         /// <summary>
