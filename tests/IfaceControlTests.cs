@@ -20,6 +20,7 @@ namespace IfaceControlLib.Tests
 			+ "<menu><group><operator_id id=\"1\"/><operator_id id=\"2\"/><operator_id id=\"3\"/></group></menu></root>";
 		private const string CapaNumXml = "<root><operator><info id=\"1\"/></operator><operator><info id=\"3\"/></operator><operator><info id=\"5\"/></operator></root>";
 
+		private const string ResultPrefix = "CmdResult: {";
 		private static readonly string LogPath = Path.Combine(Environment.CurrentDirectory, "IfaceControl.log");
 		private readonly IfaceControl control = new IfaceControl();
 
@@ -46,8 +47,8 @@ namespace IfaceControlLib.Tests
 			WebBrowserNavigatingEventArgs args = new WebBrowserNavigatingEventArgs(new Uri("iface:" + request), "");
 			typeof(WebBrowser).GetMethod("OnNavigating", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(browser, new object[] { args });
 			cancelled = args.Cancel;
-			string line = File.ReadAllLines(LogPath).Skip(before).LastOrDefault(l => l.StartsWith("CmdResult: {"));
-			return line == null ? null : line.Substring("CmdResult: {".Length, line.Length - "CmdResult: {".Length - "}.".Length);
+			string line = File.ReadAllLines(LogPath).Skip(before).LastOrDefault(l => l.StartsWith(ResultPrefix));
+			return line == null ? null : line.Substring(ResultPrefix.Length, line.Length - ResultPrefix.Length - "}.".Length);
 		}
 
 		private string Send(string cmd, string xpath, string extra = "")
