@@ -257,9 +257,10 @@ namespace IfaceControlLib
                     if (IfaceWB.Document != null)
                     {
                         object inv_res = IfaceWB.Document.InvokeScript(pl.getValue("get_func_name"));
-                        LogMessageToFile("res: {" + inv_res.ToString() + "}.");
+                        LogMessageToFile("res: {" + inv_res + "}.");
 
-                        pl = new paramsList(inv_res.ToString());
+                        if (inv_res != null)
+                            pl = new paramsList(inv_res.ToString());
                     }
                 }
 
@@ -337,7 +338,8 @@ namespace IfaceControlLib
                     // Both coordinates are packed into one number, e.g. X=10 and Y=20 give 2580.
                     // Both values are sent to CQ_ME as strings.
                     int lparam = (e.X * 256 + e.Y);
-                    this.IfaceWB.Document.InvokeScript("CQ_ME", new object[] { lparam.ToString(), msg.ToString() });
+                    if (this.IfaceWB.Document != null)
+                        this.IfaceWB.Document.InvokeScript("CQ_ME", new object[] { lparam.ToString(), msg.ToString() });
                     break;
             }
         }
@@ -353,7 +355,8 @@ namespace IfaceControlLib
                 case MouseButtons.Left:
                     int msg = 0x0202;
                     int lparam = (e.X * 256 + e.Y);
-                    this.IfaceWB.Document.InvokeScript("CQ_ME", new object[] { lparam.ToString(), msg.ToString() });
+                    if (this.IfaceWB.Document != null)
+                        this.IfaceWB.Document.InvokeScript("CQ_ME", new object[] { lparam.ToString(), msg.ToString() });
                     break;
             }
         }

@@ -117,7 +117,7 @@ namespace IfaceControlLib
 				for (int i = 0; i < Nodes.Count; i++)
 				{
 					XmlNode n = Nodes.Item(i);
-					if (n.NodeType == XmlNodeType.Text) {
+					if (n.NodeType == XmlNodeType.Text || n.NodeType == XmlNodeType.CDATA) {
 						JSONStringValue jv = new JSONStringValue(n.Value);
 						rootJSONValue.Add(jv);
 					} else { 
@@ -162,7 +162,7 @@ namespace IfaceControlLib
 								continue;
 							if (nodeChild.NodeType != XmlNodeType.Comment)
 							{
-								if (nodeChild.NodeType == XmlNodeType.Text) {
+								if (nodeChild.NodeType == XmlNodeType.Text || nodeChild.NodeType == XmlNodeType.CDATA) {
 									// Several text children overwrite or repeat the same "__value"
 									// key, depending on the collection.
 									item.Add(new JSONStringValue("__value"), new JSONStringValue(nodeChild.Value));

@@ -131,5 +131,13 @@ namespace IfaceControlLib.Tests
 			Assert.Equal(20, click.width);
 			Assert.Equal("element", navigated.currentElementData);
 		}
+
+		[Fact]
+		public void LeftClickBeforePageLoadsDoesNotThrow()
+		{
+			MouseEventArgs click = new MouseEventArgs(MouseButtons.Left, 1, 10, 20, 0);
+			typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { click });
+			typeof(Control).GetMethod("OnMouseUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { click });
+		}
 	}
 }

@@ -38,6 +38,10 @@ namespace IfaceControlLib.Tests
 			Assert.Equal("[{\"_id\":\"1\"},{\"_id\":\"2\"}]", reader.getJSONString("/root/item/@id", "", ""));
 			Assert.Equal("[\"text\"]", reader.getJSONString("/root/item/text()", "", ""));
 			Assert.Equal("2", reader.getJSONString("count(/root/item)", "", ""));
+
+			reader.LoadXml("<root><note><![CDATA[a<b]]></note></root>");
+			Assert.Equal("[{\"note\":{\"__value\":\"a<b\"}}]", reader.getJSONString("/root/note", "", ""));
+			Assert.Equal("[\"a<b\"]", reader.getJSONString("/root/note/text()", "", ""));
 		}
 
 		[Fact]
