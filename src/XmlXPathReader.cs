@@ -57,7 +57,7 @@ namespace IfaceControlLib
 				// Strips the leading "count(" (6 chars) and trailing ")", so "count(a/b)" selects
 				// "a/b".
 				if (xpath.StartsWith("count(") && xpath.EndsWith(")")) return root.SelectNodes(xpath.Substring(6, xpath.Length - 7)).Count.ToString();
-				return getString2(root.SelectNodes(xpath), depth, filter);
+				return getNodesJSONString(root.SelectNodes(xpath), depth, filter);
 			}
 			catch (XPathException)
 			{
@@ -86,7 +86,7 @@ namespace IfaceControlLib
 				}
 			}        
 		}
-		private string getString2(XmlNodeList Nodes, string depth, string filter)
+		private string getNodesJSONString(XmlNodeList Nodes, string depth, string filter)
 		{
 			if (Nodes == null) return "";
 			int d = -1;
@@ -97,7 +97,6 @@ namespace IfaceControlLib
 			}
 			JSONArrayCollection rootJSONValue = new JSONArrayCollection();
 			getJSONItem(Nodes, ref rootJSONValue, d, filter);
-			string tmp = rootJSONValue.ToString();        
 			return rootJSONValue.ToString();
 		}
 		private void getJSONItem(XmlNodeList Nodes, ref JSONArrayCollection rootJSONValue, int Depth, string FilterString)
