@@ -46,7 +46,7 @@ namespace IfaceControlLib {
 		public bool has(string _name) {
 			for (int i=0;i<this.Count;i++) {
 				if (this[i].name==_name) {
-					return true;;
+					return true;
 				}
 			}
 			return false;

@@ -25,10 +25,10 @@ namespace IfaceControlLib {
 					}
 					base[name]=res;
 				}
-				return base[(string)name];
+				return base[name];
 			}
 			set {
-				base[(string)name]=value;
+				base[name]=value;
 			}
 		}
 		public delegate string loadOperatorXML (object sender, loadOperatorXMLArgs args);
