@@ -309,9 +309,8 @@ namespace IfaceControlLib
                     {
                         // The raw parameter string is passed back as the first argument so the
                         // page can match the reply to its request.
-                        String retParamName = pl.rawData;
                         object[] invParams = new object[2];
-                        invParams[0] = retParamName;
+                        invParams[0] = pl.rawData;
                         // Each doubled backslash in the result becomes a single one before it
                         // reaches the script.
                         invParams[1] = handlerJSonResult.Replace(@"\\", @"\");
@@ -329,8 +328,6 @@ namespace IfaceControlLib
         {
             LogMessageToFile("IfaceControl_MouseDown: {" + e.ToString() + "}.");
 
-            Point point = new Point(e.X, e.Y);
-
             switch (e.Button)
             {
                 case MouseButtons.Left:
@@ -347,8 +344,6 @@ namespace IfaceControlLib
         private void IfaceControl_MouseUp(object sender, MouseEventArgs e)
         {
             LogMessageToFile("IfaceControl_MouseUp: {" + e.ToString() + "}.");
-
-            Point point = new Point(e.X, e.Y);
 
             switch (e.Button)
             {
